@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class BuildBehaviour : MonoBehaviour
+{
+    public string bundleName = "com.example.game";
+    public string buildVersion = "1.0";
+    public int code = 1;
+	
+	/// <summary>
+	/// Copies inspector values into the static Build fields in Awake so other scripts can read them
+	/// from Start.
+	/// </summary>
+	void Awake ()
+	{
+		Build.BundleName = bundleName;
+		Build.Version = buildVersion;
+		Build.Code = code;
+		print (Build.Version);
+	}
+}
