@@ -27,8 +27,8 @@ public class CanvasBillboard : MonoBehaviour
     {
         Vector3 lookDirection = lookTransform.position - mainTransform.position;
 
-        // Quaternion.Euler reads the vector as angles in degrees, not as a direction to face.
-        Quaternion lookRotation = Quaternion.Euler(lookDirection);
+        // Faces along the direction to lookTransform, as BillboardObject does.
+        Quaternion lookRotation = Quaternion.LookRotation(lookDirection);
 
         Debug.DrawRay(mainTransform.position, lookDirection, Color.red);
 

@@ -55,7 +55,9 @@ public class CarBehaviour : MonoBehaviour
 
     public void SetLightType (LightType type)
     {
-
+        frontLights = type == LightType.DAY ? frontDayLights : frontNightLights;
+        (type == LightType.DAY ? frontNightLights : frontDayLights).SetActive(false);
+        frontLights.SetActive(frontLightOn);
     }
 
 	public void Emergency() {

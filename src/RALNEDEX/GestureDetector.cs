@@ -21,6 +21,8 @@ namespace RALNEDEX
 
         private Vector3 prevTouchPosition;
 
+        private Vector3 pressStartPosition;
+
         private bool isPressed;
 
         private Canvas canvas;
@@ -70,15 +72,15 @@ namespace RALNEDEX
             {
                 isPressed = true;
                 prevTouchPosition = Input.mousePosition;
+                pressStartPosition = Input.mousePosition;
             }
 
             if (Input.GetMouseButtonUp(0))
             {
                 if (onSwipe != null)
                 {
-                    // A swipe is measured from the last recorded position, not from where the
-                    // press began, because line 868 updates that position every frame.
-                    onSwipe(Input.mousePosition - prevTouchPosition);
+                    // A swipe is measured from where the press began.
+                    onSwipe(Input.mousePosition - pressStartPosition);
                 }
 
                 isPressed = false;

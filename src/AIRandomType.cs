@@ -1,0 +1,6 @@
+public enum AIRandomType
+{
+	ALL_CARS,
+	EXCLUDE_PLAYER_CAR,
+	ONLY_PLAYER_CAR
+}

@@ -1,0 +1,6 @@
+public enum Ads
+{
+	AdColony,
+	UnityAds,
+	Chartboost
+}

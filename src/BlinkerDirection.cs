@@ -1,0 +1,5 @@
+public enum BlinkerDirection
+{
+	LEFT,
+	RIGHT
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DialogHolder : MonoBehaviour
+{
+	public Image image;
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Bools kept in PlayerPrefs as ints (1 for true, 0 for false).
+/// </summary>
+public static class ExtendedPrefs
+{
+	public static bool GetBool(string key, bool defaultValue)
+	{
+		return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0;
+	}
+
+	public static void SetBool(string key, bool value)
+	{
+		PlayerPrefs.SetInt(key, value ? 1 : 0);
+	}
+}

@@ -1,0 +1,7 @@
+public enum GameState
+{
+	NOT_STARTED,
+	COUNTDOWN,
+	STARTED,
+	FINISHED
+}

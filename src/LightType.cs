@@ -1,0 +1,5 @@
+public enum LightType
+{
+	DAY,
+	NIGHT
+}

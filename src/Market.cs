@@ -1,0 +1,6 @@
+public enum Market
+{
+	GooglePlay,
+	Amazon,
+	AppStore
+}
