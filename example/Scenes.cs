@@ -48,7 +48,7 @@ public static class Scenes
 
 	static void Garage(GameObject colorButton)
 	{
-		GameObject main = Main();
+		GameObject main = MainObject();
 		GarageController2 garage = main.AddComponent<GarageController2>();
 		Transform canvas = main.transform;
 		garage.dialogNoConnection = Panel("DialogNoConnection", canvas, "No internet connection", false);
@@ -78,7 +78,7 @@ public static class Scenes
 
 	static void FreeRide()
 	{
-		GameObject main = Main();
+		GameObject main = MainObject();
 		GameController3 game = main.AddComponent<GameController3>();
 		GuiController3 gui = Gui(main);
 		main.AddComponent<InputManager3>();
@@ -121,7 +121,7 @@ public static class Scenes
 
 	static void Race()
 	{
-		GameObject main = Main();
+		GameObject main = MainObject();
 		GameController game = main.AddComponent<GameController>();
 		Gui(main);
 		main.AddComponent<Leaderboard>().positionText = Panel("Position", main.transform, null).AddComponent<Text>();
@@ -149,7 +149,7 @@ public static class Scenes
 	}
 
 	/// <summary>The scene's controller object, tagged MAIN; it also holds the UI.</summary>
-	static GameObject Main()
+	static GameObject MainObject()
 	{
 		GameObject main = new GameObject("MAIN", typeof(RectTransform), typeof(Canvas));
 		main.tag = Constants.MAIN_TAG;
