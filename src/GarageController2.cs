@@ -88,6 +88,15 @@ public class GarageController2 : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // Leaving the garage ends the subscription, so a reward in another scene does not reach it.
+        if (AdsManager.Instance)
+        {
+            AdsManager.Instance.OnPlayerReward -= AdsManager_Instance_OnPlayerReward;
+        }
+    }
+
 	public void OnPurchaseComplete(Product product)
 	{
 		if( "no_ads".Equals( product.definition.storeSpecificId ))

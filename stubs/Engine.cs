@@ -401,6 +401,7 @@ namespace UnityEngine
 				if (go.activeInHierarchy) ActivationChanged(go, false);
 				foreach (Transform t in go.transform.Tree().ToArray())
 				{
+					foreach (Behaviour b in t.gameObject.components.OfType<Behaviour>().Where(b => b.awoken).ToArray()) Call(b, "OnDestroy");
 					t.gameObject.destroyed = true;
 					foreach (Component part in t.gameObject.components) part.destroyed = true;
 					objects.Remove(t.gameObject);
@@ -413,6 +414,7 @@ namespace UnityEngine
 				Behaviour b = c as Behaviour;
 				if (b && b.awoken && b.enabled && b.gameObject.activeInHierarchy && b.gameObject.scene != 0) Call(b, "OnDisable");
 				if (b) StopCoroutines(b);
+				if (b && b.awoken) Call(b, "OnDestroy");
 				c.gameObject.components.Remove(c);
 			}
 			obj.destroyed = true;
