@@ -289,7 +289,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
-			return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, value));
+			return Engine.StartCoroutine(this, Engine.Call(this, methodName, value, value != null) as IEnumerator);
 		}
 
 		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
