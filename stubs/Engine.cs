@@ -91,7 +91,7 @@ namespace UnityEngine
 		{
 			for (; t != root; t = t.parent)
 				if (!t.gameObject.activeSelf) return false;
-			return root.gameObject.activeSelf;
+			return true;
 		}
 
 		// ---- messages ----
