@@ -2,7 +2,7 @@
 // scene builders by name at the end of the frame.
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene
 	{

@@ -142,8 +142,6 @@ namespace UnityEngine
 
 		float this[int row, int col] { get { return m == null ? (row == col ? 1 : 0) : m[row * 4 + col]; } }
 
-		public static Matrix4x4 identity { get { return Scale(Vector3.one); } }
-
 		public static Matrix4x4 Scale(Vector3 v)
 		{
 			Matrix4x4 r = new Matrix4x4 { m = new float[16] };
@@ -209,7 +207,6 @@ namespace UnityEngine
 	{
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Max(float a, float b) { return Math.Max(a, b); }
-		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 

@@ -27,8 +27,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 
-		public static T Instantiate<T>(T original) where T : Object { return Engine.Instantiate(original, null, false, null); }
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return Engine.Instantiate(original, null, false, t => { t.position = position; t.rotation = rotation; });
@@ -291,8 +289,6 @@ namespace UnityEngine
 		{
 			return Engine.StartCoroutine(this, Engine.Call(this, methodName, value, value != null) as IEnumerator);
 		}
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

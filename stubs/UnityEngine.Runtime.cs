@@ -35,7 +35,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 
 	public struct Touch
 	{
@@ -83,9 +83,7 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Debug
@@ -94,7 +92,6 @@ namespace UnityEngine
 		internal static List<string> errors = new List<string>();
 
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 
 		public static void LogError(object message)
 		{
@@ -155,7 +152,6 @@ namespace UnityEngine
 		public WWW(string url) { request = client.GetStringAsync(url); }
 
 		public bool isDone { get { return request.IsCompleted; } }
-		public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
 
 		public string error
 		{

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
 	}
 }

@@ -32,6 +32,7 @@ public class FreeRideTests : GameTest
 		PlayerInfo.SetCarNumber(0, "A123BC");
 		Ride(42);
 		Assert.Equal("Red", Paint());
+		Assert.Same(MainPart<ReflectionManager>().reflectionTexture, PlayerCar.GetComponentsInChildren<Renderer>()[0].sharedMaterial.GetTexture("_Cube"));
 		Assert.Contains("Plate: A123BC", Screen());
 		Assert.InRange(Gas.gasoline, 41.9f, 42f);
 		Assert.False(Part("DayLights").activeSelf);
