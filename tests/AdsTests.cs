@@ -124,6 +124,8 @@ public class AdsTests : GameTest, IDisposable
 		Assert.False(Manager.ShowAdsReward());
 		Assert.Equal(4, rewards);
 		AdColony.hasAd = true;
+		// A colour offered in the garage must not take the reward once the garage is gone.
+		Press("OnColorButtonClick", 1);
 		Press("OnPlayButtonClick");
 		Host.Step();
 		Host.Step();
