@@ -137,6 +137,12 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>Calls a message by name; an IEnumerator result runs as a coroutine.</summary>
+		internal static Coroutine Message(MonoBehaviour b, string name, object value = null, bool withValue = false)
+		{
+			return StartCoroutine(b, Call(b, name, value, withValue) as IEnumerator);
+		}
+
 		internal static void SendMessage(GameObject go, string name, object value)
 		{
 			bool received = false;
@@ -144,8 +150,7 @@ namespace UnityEngine
 			{
 				if (!b || !HasMethod(b, name, value != null)) continue;
 				received = true;
-				IEnumerator routine = Call(b, name, value, value != null) as IEnumerator;
-				if (routine != null) StartCoroutine(b, routine);
+				Message(b, name, value, value != null);
 			}
 			if (!received) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
@@ -155,7 +160,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
 			{
-				if (b) Call(b, name, value, value != null);
+				if (b) Message(b, name, value, value != null);
 			}
 		}
 
@@ -169,8 +174,7 @@ namespace UnityEngine
 			{
 				if (!Runs(b) || b.started) continue;
 				b.started = true;
-				IEnumerator routine = Call(b, "Start") as IEnumerator;
-				if (routine != null) StartCoroutine(b, routine);
+				Message(b, "Start");
 			}
 			foreach (MonoBehaviour b in behaviours) if (Runs(b)) Call(b, "FixedUpdate");
 			foreach (MonoBehaviour b in behaviours) if (Runs(b)) Call(b, "Update");

@@ -287,7 +287,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
-			return Engine.StartCoroutine(this, Engine.Call(this, methodName, value, value != null) as IEnumerator);
+			return Engine.Message(this, methodName, value, value != null);
 		}
 
 		public static void print(object message) { Debug.Log(message); }
