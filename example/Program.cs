@@ -9,9 +9,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Starts the game in the engine stand-in and plays it from standard input, one command a line:
-/// `Method [arg]` presses a button of the open scene's MAIN object, `key Escape` holds a key for a
-/// frame, `enter NAME` / `exit NAME` moves the player's car into or out of a trigger, `wait SECONDS`
-/// runs the game, `quit` ends. After each line one frame runs and the screen is printed.
+/// `Method [arg]` presses a button of the open scene's MAIN object, `click NAME` clicks a dialog's
+/// Button, `key Escape` holds a key for a frame, `enter NAME` / `exit NAME` moves the player's car
+/// into or out of a trigger, `wait SECONDS` runs the game, `quit` ends. After each line one frame runs and the screen is printed.
 /// </summary>
 public static class Program
 {
@@ -53,6 +53,9 @@ public static class Program
 			case "key":
 				Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
 				break;
+			case "click":
+				Click(arg);
+				break;
 			case "enter":
 			case "exit":
 				GameObject trigger = GameObject.Find(arg);
@@ -65,6 +68,14 @@ public static class Program
 				Press(command, arg);
 				break;
 		}
+	}
+
+	/// <summary>A click on the active, enabled Button named name: its onClick runs.</summary>
+	public static void Click(string name)
+	{
+		Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.isActiveAndEnabled);
+		if (!button) throw new ArgumentException("no active button " + name);
+		button.onClick.Invoke();
 	}
 
 	static Transform PlayerCar()

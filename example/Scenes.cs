@@ -3,6 +3,7 @@ using EVP;
 using RALNEDEX;
 using Stubs;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -59,6 +60,11 @@ public static class Scenes
 		TimeDialogHolder time = garage.dialogTimeRemain.AddComponent<TimeDialogHolder>();
 		time.image = Panel("TimeColor", garage.dialogTimeRemain.transform, null).AddComponent<Image>();
 		time.timeRemainingText = Panel("TimeRemaining", garage.dialogTimeRemain.transform, null).AddComponent<Text>();
+		DialogButton(garage.dialogShowVideo, "BtnWatchVideo", "Watch video", Hide(garage.dialogShowVideo, garage.OnApplyWatchingRewardVideo));
+		foreach (GameObject dialog in new[] { garage.dialogShowVideo, garage.dialogTimeRemain, garage.dialogNoConnection, garage.dialogNoVideo })
+		{
+			CloseButton(dialog, Hide(dialog, garage.OnCloseDialog));
+		}
 		garage.btnNext = Panel("BtnNext", canvas, "Next car");
 		garage.btnPrevious = Panel("BtnPrevious", canvas, "Previous car");
 		garage.startButton = Panel("BtnPlay", canvas, "Play");
@@ -103,6 +109,12 @@ public static class Scenes
 		gui.noConnectionDialog = Panel("DialogNoConnection", main.transform, "No internet connection", false);
 		gui.noVideoDialog = Panel("DialogNoVideo", main.transform, "No video available, try later", false);
 		gui.helpWhenFuelEnded = Panel("DialogFuelEnded", main.transform, "Out of fuel: refuel with cans or watch a video", false);
+		DialogButton(gui.refuelWithCansDialog, "BtnWatchRefuel", "Watch video for fuel", Hide(gui.refuelWithCansDialog, game.OnBtnRefuel));
+		DialogButton(gui.helpWhenFuelEnded, "BtnRefuelWithCans", "Refuel", game.RefuelWithCans);
+		foreach (GameObject dialog in new[] { gui.refuelWithCansDialog, gui.noConnectionDialog, gui.noVideoDialog })
+		{
+			CloseButton(dialog, Hide(dialog));
+		}
 
 		GameObject place = new GameObject("GasStationPlace");
 		place.AddComponent<GasStationPlace>();
@@ -194,6 +206,27 @@ public static class Scenes
 		Image image = Panel(name, parent, label).AddComponent<Image>();
 		image.color = inactive;
 		return image;
+	}
+
+	/// <summary>A labelled Button in dialog; a click runs onClick, as the scene's OnClick entries do.</summary>
+	static void DialogButton(GameObject dialog, string name, string label, UnityAction onClick)
+	{
+		Panel(name, dialog.transform, label).AddComponent<Button>().onClick.AddListener(onClick);
+	}
+
+	/// <summary>The dialog's close button, named after it: DialogNoVideo's is BtnCloseNoVideo.</summary>
+	static void CloseButton(GameObject dialog, UnityAction onClick)
+	{
+		DialogButton(dialog, "BtnClose" + dialog.name.Substring("Dialog".Length), "Close", onClick);
+	}
+
+	/// <summary>Hides the dialog, then calls the controller's handler, if any.</summary>
+	static UnityAction Hide(GameObject dialog, UnityAction then = null)
+	{
+		return () => {
+			dialog.SetActive(false);
+			if (then != null) then();
+		};
 	}
 
 	static GameObject ColorButtonPrefab()

@@ -272,6 +272,24 @@ public class FreeRideTests : GameTest
 	}
 
 	[Fact]
+	public void FuelDialogButtonsOfferCansAndWatchForFuel()
+	{
+		Boot();
+		PlayerPrefs.SetFloat("gasoline", 0.1f);
+		Press("OnPlayButtonClick");
+		Host.Run(1);
+		Program.Click("BtnRefuelWithCans");
+		Program.Click("BtnCloseRefuelWithCans");
+		Assert.False(Gui.refuelWithCansDialog.activeSelf || Gui.helpWhenFuelEnded.activeSelf);
+		Press("RefuelWithCans");
+		Program.Click("BtnWatchRefuel");
+		Host.Step();
+		Assert.InRange(Gas.gasoline, 19.9f, 20f);
+		Assert.DoesNotContain(Screen(), line => line.StartsWith("Dialog"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void GasStationRefuelsToFullAndHides()
 	{
 		Ride(98);

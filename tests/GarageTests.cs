@@ -85,6 +85,24 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
+	public void DialogButtonsUnlockOrCloseAndRepaint()
+	{
+		Boot();
+		Paint(1);
+		Program.Click("BtnWatchVideo");
+		Host.Step();
+		Assert.False(G.dialogShowVideo.activeSelf);
+		Assert.Equal(Color.red, Body);
+		Assert.False(Btn(1).lockObject.activeSelf);
+		Paint(2);
+		Program.Click("BtnCloseTimeRemain");
+		Host.Step();
+		Assert.DoesNotContain(Screen(), line => line.StartsWith("Dialog"));
+		Assert.Equal(Color.red, Body);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void TimeLockedAndTimedColours()
 	{
 		Boot();
