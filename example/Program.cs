@@ -11,7 +11,8 @@ using UnityEngine.UI;
 /// Starts the game in the engine stand-in and plays it from standard input, one command a line:
 /// `Method [arg]` presses a button of the open scene's MAIN object, `click NAME` clicks a dialog's
 /// Button, `key Escape` holds a key for a frame, `enter NAME` / `exit NAME` moves the player's car
-/// into or out of a trigger, `wait SECONDS` runs the game, `quit` ends. After each line one frame runs and the screen is printed.
+/// into or out of a trigger, `wait SECONDS` runs the game, `quit` ends. After each line one frame
+/// runs and the screen is printed.
 /// </summary>
 public static class Program
 {
@@ -101,9 +102,16 @@ public static class Program
 	static void PrintScreen()
 	{
 		Console.WriteLine("== " + Host.SceneName);
-		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled && t.text != ""))
+		foreach (string line in Screen())
 		{
-			Console.WriteLine(text.name + ": " + text.text);
+			Console.WriteLine(line);
 		}
+	}
+
+	/// <summary>What the player sees: every visible, non-empty Text as "name: text".</summary>
+	public static string[] Screen()
+	{
+		return UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled && t.text != "")
+			.Select(t => t.name + ": " + t.text).ToArray();
 	}
 }

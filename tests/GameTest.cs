@@ -4,7 +4,6 @@ using System.Linq;
 using RALNEDEX;
 using Stubs;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in's state is static: one test at a time.
@@ -48,12 +47,8 @@ public abstract class GameTest
 		Host.Step();
 	}
 
-	/// <summary>What the player sees: every active Text as "name: text".</summary>
-	protected static string[] Screen()
-	{
-		return UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled && t.text != "")
-			.Select(t => t.name + ": " + t.text).ToArray();
-	}
+	/// <summary>What the player sees, as the program prints it.</summary>
+	protected static string[] Screen() { return Program.Screen(); }
 
 	protected static bool Shows(string line) { return Screen().Contains(line); }
 
