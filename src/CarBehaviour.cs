@@ -46,6 +46,10 @@ public class CarBehaviour : MonoBehaviour
 		}
 	}
 
+	void OnDestroy() {
+		ToggleHands.OnHandsVisibilityChanged -= ToggleHands_OnHandsVisibilityChanged;
+	}
+
 	void ToggleHands_OnHandsVisibilityChanged (bool isVisible)
 	{
 		if (this.hands) {
@@ -138,7 +142,9 @@ public class CarBehaviour : MonoBehaviour
 	public void Siren() {
 		if (sirenGO) {
 			sirenGO.SetActive(!sirenGO.activeSelf);
-
+			if (!sirenGO.activeSelf) {
+				SetRegularHorn();
+			}
 		}
 	}
 	/// <summary>

@@ -263,17 +263,20 @@ public class GameController : MonoBehaviour
 
     public void OnRestartButtonClick()
     {
+        AudioListener.pause = false;
         SceneLoader.LoadScene(selfScene);
     }
 
     public void OnGarageButtonClick()
     {
         Time.timeScale = 1;
+        AudioListener.pause = false;
         SceneLoader.LoadScene(OGScene.GARAGE);
     }
 
     public void OnExitButtonClick()
     {
+        AudioListener.pause = false;
         SceneLoader.LoadScene(parentScene);
     }
 

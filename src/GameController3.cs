@@ -56,7 +56,7 @@ public class GameController3 : MonoBehaviour
                 PlayerInfo.SetCarColorIndex(PlayerInfo.CurrentCarIndex, 0);
             }
         }
-        if (carInstance.GetComponent<CarPainter>())
+        if (avCol && carInstance.GetComponent<CarPainter>())
         {
             carInstance.GetComponent<CarPainter>().SetColor(avCol.colors[PlayerInfo.CurrentCarColorIndex]);
         }
@@ -281,6 +281,7 @@ public class GameController3 : MonoBehaviour
         {
             guiCtrl.noVideoDialog.SetActive(true);
         }
+        www.Dispose();
     }
 
     public void OnBtnRefuel()

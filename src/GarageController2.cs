@@ -401,6 +401,7 @@ public class GarageController2 : MonoBehaviour
         {
             dialogNoVideo.SetActive(true);
         }
+        www.Dispose();
     }
 
     /// <summary>

@@ -32,6 +32,8 @@ public class GarageGUIController : MonoBehaviour
     private string prefacePrice = "price : ";
     
     public Text moneyTxt;
+    private Color moneyColor;
+    private bool moneyHighlighted;
     
 
     /// <summary>
@@ -86,12 +88,16 @@ public class GarageGUIController : MonoBehaviour
 
     IEnumerator ChangeColor(Color clr)
     {
-        // If a second call starts before the first has finished, this captures the highlight
-        // colour, so that colour can end up staying.
-        Color tmpColor = moneyTxt.color;
+        // A second call before the first has finished keeps the colour from before the first.
+        if (!moneyHighlighted)
+        {
+            moneyColor = moneyTxt.color;
+            moneyHighlighted = true;
+        }
         moneyTxt.color = clr;
         yield return new WaitForSeconds(1.0f);
-        moneyTxt.color = tmpColor;
+        moneyTxt.color = moneyColor;
+        moneyHighlighted = false;
     }
 
     public void DisabledAll()

@@ -144,7 +144,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>A real HTTP GET, run in the background; a coroutine that yields it waits until it is done.</summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task<string> request;
@@ -161,6 +161,9 @@ namespace UnityEngine
 				return request.Exception != null ? request.Exception.GetBaseException().Message : "Request timeout";
 			}
 		}
+
+		/// <summary>Nothing native to release: every request shares one HttpClient.</summary>
+		public void Dispose() { }
 	}
 
 	public struct LayerMask

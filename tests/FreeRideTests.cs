@@ -45,6 +45,10 @@ public class FreeRideTests : GameTest
 		Ride();
 		Assert.Equal("White", Paint());
 		Assert.Equal(0, PlayerInfo.CurrentCarColorIndex);
+		// A car with a painter and no colours of its own still spawns whole.
+		Object.DestroyImmediate(OGResources.Cars.GetAll()[0].GetComponent<AvailableColors>());
+		Ride();
+		Assert.Contains("Plate: A123BC", Screen());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -162,6 +166,9 @@ public class FreeRideTests : GameTest
 		Press("OnBtnHorn");
 		Assert.Equal("Wail", audio.clip.name);
 		Assert.True(audio.isPlaying);
+		Press("OnBtnSirene");
+		Press("OnBtnHorn");
+		Assert.Equal("Horn", audio.clip.name);
 		Assert.Empty(Host.Errors);
 	}
 

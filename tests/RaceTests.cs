@@ -122,18 +122,23 @@ public class RaceTests : GameTest
 	public void ButtonsLeaveTheRace()
 	{
 		Open(OGScene.RACE_1);
+		Press("Pause");
 		Press("OnRestartButtonClick");
 		Assert.Equal("LOADING", Host.SceneName);
+		Assert.False(AudioListener.pause);
 		Host.Step();
 		Host.Step();
 		Assert.Equal("RACE_1", Host.SceneName);
 		Press("Pause");
 		Press("OnGarageButtonClick");
 		Assert.Equal(1, Time.timeScale);
+		Assert.False(AudioListener.pause);
 		Host.Step();
 		Assert.Equal("GARAGE", Host.SceneName);
 		Open(OGScene.RACE_1);
+		Press("Pause");
 		Press("OnExitButtonClick");
+		Assert.False(AudioListener.pause);
 		Host.Step();
 		Assert.Equal("LEVEL_1", Host.SceneName);
 		Assert.Empty(Host.Errors);

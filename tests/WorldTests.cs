@@ -244,6 +244,29 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
+	public void GesturesInACanvasKeepToTheOverlay()
+	{
+		GestureDetector d = null;
+		Load<Canvas>(c => {
+			GameObject child = Go("Gestures", c.transform);
+			child.SetActive(false);
+			d = child.AddComponent<GestureDetector>();
+			(d.touchOverlay = Go("Overlay", c.transform, typeof(RectTransform)).GetComponent<RectTransform>()).position = new Vector3(0, 100, 0);
+			child.SetActive(true);
+		});
+		string log = "";
+		d.onSwipe += v => log += "s" + v;
+		Host.SetMouse(new Vector3(150, 50, 0), true, false);
+		Host.Step();
+		Host.SetMouse(new Vector3(10, 90, 0), true, false);
+		Host.Step();
+		Host.SetMouse(new Vector3(30, 80, 0), false, true);
+		Host.Step();
+		Assert.Equal("s(20.00, -10.00)", log);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void GarageWidgetsFollowLockAndSelection()
 	{
 		GameObject[] w = null;

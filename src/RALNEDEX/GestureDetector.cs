@@ -42,7 +42,7 @@ namespace RALNEDEX
 
         private void Awake()
         {
-            canvas = GetComponent<Canvas>();
+            canvas = GetComponentInParent<Canvas>();
 
             if (canvas == null && touchOverlay != null)
             {
@@ -77,7 +77,7 @@ namespace RALNEDEX
 
             if (Input.GetMouseButtonUp(0))
             {
-                if (onSwipe != null)
+                if (onSwipe != null && isPressed)
                 {
                     // A swipe is measured from where the press began.
                     onSwipe(Input.mousePosition - pressStartPosition);
