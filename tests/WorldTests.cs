@@ -220,6 +220,13 @@ public class WorldTests : GameTest
 		Assert.Equal(7, a.GetFloat("speed"));
 	}
 
+	/// <summary>The mouse at (x, y), pressed or released this frame, then one frame.</summary>
+	static void At(float x, float y, bool down, bool up)
+	{
+		Host.SetMouse(new Vector3(x, y, 0), down, up);
+		Host.Step();
+	}
+
 	[Fact]
 	public void GesturesGiveSwipeMovesAndPinch()
 	{
@@ -229,15 +236,11 @@ public class WorldTests : GameTest
 		d.onMove += v => log += "m" + v;
 		d.onSwipe += v => log += "s" + v;
 		d.onZoom += z => log += "z" + z;
-		Action<float, float, bool, bool> at = (x, y, dn, up) => {
-			Host.SetMouse(new Vector3(x, y, 0), dn, up);
-			Host.Step();
-		};
-		at(10, 10, true, false);
-		at(15, 12, false, false);
-		at(30, 20, false, true);
+		At(10, 10, true, false);
+		At(15, 12, false, false);
+		At(30, 20, false, true);
 		Host.SetTouches(new Touch { deltaPosition = new Vector2(-5, 0) }, new Touch { position = new Vector2(20, 0), deltaPosition = new Vector2(5, 0) });
-		at(0, 0, true, false);
+		At(0, 0, true, false);
 		Assert.Equal("m(0.00, 0.00)m(5.00, 2.00)s(20.00, 10.00)z-10", log);
 		d.enabled = false;
 		Assert.Null(GestureDetector.Instance);
@@ -256,12 +259,9 @@ public class WorldTests : GameTest
 		});
 		string log = "";
 		d.onSwipe += v => log += "s" + v;
-		Host.SetMouse(new Vector3(150, 50, 0), true, false);
-		Host.Step();
-		Host.SetMouse(new Vector3(10, 90, 0), true, false);
-		Host.Step();
-		Host.SetMouse(new Vector3(30, 80, 0), false, true);
-		Host.Step();
+		At(150, 50, true, false);
+		At(10, 90, true, false);
+		At(30, 80, false, true);
 		Assert.Equal("s(20.00, -10.00)", log);
 		Assert.Empty(Host.Errors);
 	}
