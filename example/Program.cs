@@ -20,10 +20,7 @@ public static class Program
 	{
 		Host.Reset();
 		Scenes.Register();
-		Host.LoadScene(Scenes.BOOT);
-		// BOOT's first frame opens the garage; the garage's first frame sets it up.
-		Host.Step();
-		Host.Step();
+		Boot();
 		PrintScreen();
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -42,6 +39,14 @@ public static class Program
 			Host.Step();
 			PrintScreen();
 		}
+	}
+
+	/// <summary>Loads BOOT; its first frame opens the garage, and the garage's first frame sets it up.</summary>
+	public static void Boot()
+	{
+		Host.LoadScene(Scenes.BOOT);
+		Host.Step();
+		Host.Step();
 	}
 
 	static void Run(string command, string arg)
@@ -79,7 +84,8 @@ public static class Program
 		button.onClick.Invoke();
 	}
 
-	static Transform PlayerCar()
+	/// <summary>The free-ride or race car that the camera follows.</summary>
+	public static Transform PlayerCar()
 	{
 		VehicleCameraController camera = UnityEngine.Object.FindObjectOfType<VehicleCameraController>();
 		if (!camera || !camera.target) throw new InvalidOperationException("no player car in this scene");

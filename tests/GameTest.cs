@@ -22,12 +22,7 @@ public abstract class GameTest
 	}
 
 	/// <summary>Starts as the program does: BOOT, then the garage's first frame.</summary>
-	protected static void Boot()
-	{
-		Host.LoadScene(Scenes.BOOT);
-		Host.Step();
-		Host.Step();
-	}
+	protected static void Boot() { Program.Boot(); }
 
 	/// <summary>Opens a scene directly and runs its first frame.</summary>
 	protected static void Open(OGScene scene)
@@ -60,5 +55,5 @@ public abstract class GameTest
 	}
 
 	/// <summary>The free-ride or race car that the camera follows.</summary>
-	protected static GameObject PlayerCar { get { return UnityEngine.Object.FindObjectOfType<EVP.VehicleCameraController>().target.gameObject; } }
+	protected static GameObject PlayerCar { get { return Program.PlayerCar().gameObject; } }
 }
