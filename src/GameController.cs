@@ -174,7 +174,7 @@ public class GameController : MonoBehaviour
     {
         GameObject car = allCars[PlayerInfo.CurrentCarIndex];
 
-        GameObject carInstance = Instantiate(car, spawnPoints[startPosition].position, spawnPoints[startPosition].rotation) as GameObject;
+        GameObject carInstance = Instantiate(car, spawnPoints[startPosition].position, spawnPoints[startPosition].rotation);
         vehicleController = carInstance.GetComponent<VehicleController>();
         mobileInput = carInstance.GetComponent<VehicleStandardInput>();
 
@@ -230,7 +230,7 @@ public class GameController : MonoBehaviour
                 break;
         }
 
-        GameObject carInstance = Instantiate(car, position.position, position.rotation) as GameObject;
+        GameObject carInstance = Instantiate(car, position.position, position.rotation);
         carInstance.GetComponent<Gasoline>().enabled = false;
 
         // AI cars lose the standard input component so only the AI drives them.

@@ -42,7 +42,7 @@ public class GameController3 : MonoBehaviour
         Quaternion rotation = SceneTransaction.Instance.Pop(SPAWN_ROTATION_TAG, spawnPoint.rotation);
 
         GameObject[] carsArray = RALNEDEX.OGResources.Cars.GetAll();
-        GameObject carInstance = Instantiate(carsArray[PlayerInfo.CurrentCarIndex], position, rotation) as GameObject;
+        GameObject carInstance = Instantiate(carsArray[PlayerInfo.CurrentCarIndex], position, rotation);
 
         AvailableColors avCol = carInstance.GetComponent<AvailableColors>();
 

@@ -288,7 +288,7 @@ public class GarageController2 : MonoBehaviour
         buttons = new ColorButton[colorStates.Length];
         foreach (AvailableColors.ColorState state in colorStates)
         {
-            GameObject colorButton = Instantiate(colorButtonPrefab, colorButtons, false) as GameObject;
+            GameObject colorButton = Instantiate(colorButtonPrefab, colorButtons, false);
             // Copies the loop counter into a fresh local so each listener keeps its own index and
             // not the final value of index.
             int columnIndex = index;
