@@ -6,7 +6,7 @@ public class Checkpoints : MonoBehaviour {
 	private int countFindedCheckpoints = 0;
 
 	void Start () {
-        main = GameObject.FindGameObjectWithTag("MAIN");
+        main = GameObject.FindGameObjectWithTag(Constants.MAIN_TAG);
 		checkpoints[0].gameObject.SetActive (true);
 	}
 		

@@ -58,7 +58,7 @@ public class Gasoline : MonoBehaviour
         gasoline = PlayerPrefs.GetFloat(prefsTag, gasoline);
         // Needs an object tagged "MAIN"; if it has no GuiController3, then indicator, level and
         // the dialogs stay null.
-        guiCtrl = GameObject.FindGameObjectWithTag("MAIN").GetComponent<GuiController3>();
+        guiCtrl = GameObject.FindGameObjectWithTag(Constants.MAIN_TAG).GetComponent<GuiController3>();
         if (guiCtrl)
         {
             indicator = guiCtrl.gasIndicator;
