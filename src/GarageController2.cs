@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Collections;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -322,8 +323,7 @@ public class GarageController2 : MonoBehaviour
 
     private void UpdateColorButtons()
     {
-        // All times here are DateTime ticks, at 10,000,000 per second. That makes 600,000,000 per
-        // minute and 36,000,000,000 per hour.
+        // All times here are DateTime ticks.
         long curDate = System.DateTime.Now.Ticks;
         int curColorIndex = PlayerInfo.CurrentCarColorIndex;
         int index = 0;
@@ -338,7 +338,7 @@ public class GarageController2 : MonoBehaviour
                 // 1,500,000,000 ticks shows as 02:30.
                 cb.timeText.text = cb.colorEntity.lockType == AvailableColors.LockType.Timed
                     ?string.Format("{0:00}:{1:00}",
-                    seconds / 600000000, seconds % 600000000 / 10000000) : string.Empty;
+                    seconds / TimeSpan.TicksPerMinute, seconds % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond) : string.Empty;
             }
             else
             {
@@ -347,7 +347,7 @@ public class GarageController2 : MonoBehaviour
                 // shows as 01:15:00.
                 cb.timeText.text = cb.colorEntity.lockType == AvailableColors.LockType.ByTime
                     ? string.Format("{0:00}:{1:00}:{2:00}",
-                    seconds / 36000000000, seconds % 36000000000 / 600000000, seconds % 600000000 / 10000000)
+                    seconds / TimeSpan.TicksPerHour, seconds % TimeSpan.TicksPerHour / TimeSpan.TicksPerMinute, seconds % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond)
                     : string.Empty;
                 // If the selected colour has become locked, for example because a timed unlock ran
                 // out, the car falls back to colour 0 and everything is rebuilt.
@@ -361,8 +361,8 @@ public class GarageController2 : MonoBehaviour
             // updateText is assigned.
             if (updateText && index == updateIndex)
             {
-                long ticksToFullUnlock = (long)(cb.colorEntity.lockHours * 36000000000f) + firstLaunchDate - curDate;
-                updateText.text = string.Format("{0} + {1} - {2} = {3}", (long)(cb.colorEntity.lockHours * 36000000000f), PlayerInfo.FirstLaunchDate, System.DateTime.Now.Ticks, ticksToFullUnlock);
+                long ticksToFullUnlock = (long)(cb.colorEntity.lockHours * TimeSpan.TicksPerHour) + firstLaunchDate - curDate;
+                updateText.text = string.Format("{0} + {1} - {2} = {3}", (long)(cb.colorEntity.lockHours * TimeSpan.TicksPerHour), PlayerInfo.FirstLaunchDate, System.DateTime.Now.Ticks, ticksToFullUnlock);
             }
             index++;
         }
@@ -386,7 +386,7 @@ public class GarageController2 : MonoBehaviour
         long seconds = GetRemainingTime(dialogHolder.colorState);
         dialogHolder.image.color = dialogHolder.colorState.color;
         dialogHolder.timeRemainingText.text = string.Format("{0:00}:{1:00}:{2:00}",
-                    seconds / 36000000000, seconds % 36000000000 / 600000000, seconds % 600000000 / 10000000);
+                    seconds / TimeSpan.TicksPerHour, seconds % TimeSpan.TicksPerHour / TimeSpan.TicksPerMinute, seconds % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond);
     }
 
     IEnumerator CheckInternetConnection()
@@ -435,13 +435,13 @@ public class GarageController2 : MonoBehaviour
             case AvailableColors.LockType.ByTime:
                 // ByTime unlocks at a fixed number of lockHours after the first launch. For
                 // example, lockHours 2 adds 72,000,000,000 ticks.
-                return (long)(colorState.lockHours * 36000000000f)
+                return (long)(colorState.lockHours * TimeSpan.TicksPerHour)
                     + firstLaunchDate
                     - System.DateTime.Now.Ticks;
             case AvailableColors.LockType.Timed:
                 // Timed counts unlockedMinutes from the last reward for this car and colour index.
                 // For example, 5 minutes adds 3,000,000,000 ticks.
-                return (long)(colorState.unlockedMinutes * 600000000f)
+                return (long)(colorState.unlockedMinutes * TimeSpan.TicksPerMinute)
                    + PlayerInfo.GetLastTimedRewardTime(currentCarIndex, index)
                    - System.DateTime.Now.Ticks;
         }
