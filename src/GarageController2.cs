@@ -280,12 +280,12 @@ public class GarageController2 : MonoBehaviour
         int index = 0;
         // Dereferences currentCar with no null check, so this fails when UpdateCurrentCar found no
         // car at the index.
-        AvailableColors car = currentCar.GetComponent<AvailableColors>();
-        if (car == null)
+        AvailableColors colors = currentCar.GetComponent<AvailableColors>();
+        if (colors == null)
         {
             return;
         }
-        AvailableColors.ColorState[] colorStates = currentCar.GetComponent<AvailableColors>().colors;
+        AvailableColors.ColorState[] colorStates = colors.colors;
         buttons = new ColorButton[colorStates.Length];
         foreach (AvailableColors.ColorState state in colorStates)
         {
@@ -330,7 +330,7 @@ public class GarageController2 : MonoBehaviour
         foreach (ColorButton cb in buttons)
         {
             AvailableColors.ColorState state = cb.colorEntity;
-            long seconds = GetRemainingTime(state, index);
+            long remainingTicks = GetRemainingTime(state, index);
             if (state.IsAvailable())
             {
                 cb.SetLocked(false);
@@ -338,7 +338,7 @@ public class GarageController2 : MonoBehaviour
                 // 1,500,000,000 ticks shows as 02:30.
                 cb.timeText.text = cb.colorEntity.lockType == AvailableColors.LockType.Timed
                     ?string.Format("{0:00}:{1:00}",
-                    seconds / TimeSpan.TicksPerMinute, seconds % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond) : string.Empty;
+                    remainingTicks / TimeSpan.TicksPerMinute, remainingTicks % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond) : string.Empty;
             }
             else
             {
@@ -347,7 +347,7 @@ public class GarageController2 : MonoBehaviour
                 // shows as 01:15:00.
                 cb.timeText.text = cb.colorEntity.lockType == AvailableColors.LockType.ByTime
                     ? string.Format("{0:00}:{1:00}:{2:00}",
-                    seconds / TimeSpan.TicksPerHour, seconds % TimeSpan.TicksPerHour / TimeSpan.TicksPerMinute, seconds % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond)
+                    remainingTicks / TimeSpan.TicksPerHour, remainingTicks % TimeSpan.TicksPerHour / TimeSpan.TicksPerMinute, remainingTicks % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond)
                     : string.Empty;
                 // If the selected colour has become locked, for example because a timed unlock ran
                 // out, the car falls back to colour 0 and everything is rebuilt.
@@ -383,10 +383,10 @@ public class GarageController2 : MonoBehaviour
         {
             dialogHolder.colorState = state;
         }
-        long seconds = GetRemainingTime(dialogHolder.colorState);
+        long remainingTicks = GetRemainingTime(dialogHolder.colorState);
         dialogHolder.image.color = dialogHolder.colorState.color;
         dialogHolder.timeRemainingText.text = string.Format("{0:00}:{1:00}:{2:00}",
-                    seconds / TimeSpan.TicksPerHour, seconds % TimeSpan.TicksPerHour / TimeSpan.TicksPerMinute, seconds % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond);
+                    remainingTicks / TimeSpan.TicksPerHour, remainingTicks % TimeSpan.TicksPerHour / TimeSpan.TicksPerMinute, remainingTicks % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond);
     }
 
     IEnumerator CheckInternetConnection()
