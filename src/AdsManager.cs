@@ -379,9 +379,8 @@ public string MarketUrl {
 				break;
 		}
 		curAdsV4VCId = curAdsV4VCId+1;
-		// Wraps past the third enum value back to the first, assuming the Ads enum has exactly
-		// three members in this order.
-		if ((int)curAdsV4VCId > 2) {
+		// Wraps past the last network back to the first.
+		if (curAdsV4VCId > Ads.Chartboost) {
 			curAdsV4VCId = Ads.AdColony;
 		}
 		return adsLoaded;
@@ -442,7 +441,7 @@ public string MarketUrl {
 			if (fail == 3) {
 				fail = 0;
 				curAdsId = curAdsId+1;
-				if ((int)curAdsId > 2) {
+				if (curAdsId > Ads.Chartboost) {
 					curAdsId = Ads.AdColony;
 				}							
 			}
@@ -471,7 +470,7 @@ public string MarketUrl {
 	/// </summary>
 	void ResetAdsTimer() {
 		curAdsId = curAdsId + 1;
-		if ((int)curAdsId > 2) {
+		if (curAdsId > Ads.Chartboost) {
 			curAdsId = Ads.AdColony;
 		}
 
