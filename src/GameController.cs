@@ -388,7 +388,7 @@ public class GameController : MonoBehaviour
         gameUI.SetActive(!isPaused);
         guiController.Pause(isPaused);
         // A timeScale of 0 stops physics and scaled waits, and audio is paused along with it.
-        Time.timeScale = isPaused ? 0 : 1;
+        Time.timeScale = isPaused ? Constants.FREEZE_TIME : 1;
         AudioListener.pause = isPaused;
     }
 
