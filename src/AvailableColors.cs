@@ -109,8 +109,6 @@ public class AvailableColors : MonoBehaviour
 
         int i = 0;
 
-        int currentCarIndex = PlayerInfo.CurrentCarIndex;
-
         foreach (ColorState c in colors)
         {
             // Indices follow array order, so reordering colours changes which saved reward state

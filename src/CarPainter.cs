@@ -10,13 +10,12 @@ public class CarPainter : MonoBehaviour
 		{
 			// Assigns the shared material itself, so every renderer and every car using it gets
 			// these colours.
-			Material newMaterial = c.material;
-			newMaterial.SetColor("_RedColor", c.color);
-			newMaterial.SetColor("_BlueColor", c.color);
-			newMaterial.SetColor("_GreenColor", c.color);
-			newMaterial.SetColor("_AlphaColor", c.color);
+			c.material.SetColor("_RedColor", c.color);
+			c.material.SetColor("_BlueColor", c.color);
+			c.material.SetColor("_GreenColor", c.color);
+			c.material.SetColor("_AlphaColor", c.color);
 
-			r.material = newMaterial;
+			r.material = c.material;
         }
 	}
 }
