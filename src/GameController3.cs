@@ -22,7 +22,7 @@ public class GameController3 : MonoBehaviour
 
     GuiController3 guiCtrl;
     Transform car;
-    EVP.VehicleController vehicleController;
+    VehicleController vehicleController;
     CarBehaviour carBehaviour;
 
     float lastResetTime;
@@ -261,8 +261,8 @@ public class GameController3 : MonoBehaviour
         {
             // Stores the race's spawn pose under the same tags Start reads, so the next scene
             // places the car there.
-            SceneTransaction.Instance.Put(GameController3.SPAWN_POSITION_TAG, guiCtrl.raceInfoHolder.raceInfo.spawnPoint.position);
-            SceneTransaction.Instance.Put(GameController3.SPAWN_ROTATION_TAG, guiCtrl.raceInfoHolder.raceInfo.spawnPoint.rotation);
+            SceneTransaction.Instance.Put(SPAWN_POSITION_TAG, guiCtrl.raceInfoHolder.raceInfo.spawnPoint.position);
+            SceneTransaction.Instance.Put(SPAWN_ROTATION_TAG, guiCtrl.raceInfoHolder.raceInfo.spawnPoint.rotation);
 
             // load race scene
             RALNEDEX.SceneLoader.LoadScene(guiCtrl.raceInfoHolder.raceInfo.loadingScene);
